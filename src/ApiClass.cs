@@ -67,7 +67,7 @@ namespace Paytm
         {
             try
             {
-                var configMap = new ConfigurationFileMap(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\PaytmIntegration.config");
+                var configMap = new ConfigurationFileMap(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "PaytmIntegration.config"));
                 Configuration config = ConfigurationManager.OpenMappedMachineConfiguration(configMap);
                 string alertURL = config.AppSettings.Settings["alertURL"].Value;
 
