@@ -13,7 +13,7 @@ namespace Paytm
 
             obj1["mobile"] = requestBody.mobileNumber;
             obj1["name"] = requestBody.custName;
-            obj1["pin"] = requestBody.custCardNo;
+            obj1["pin"] = requestBody.custpin;
             obj1["cardNo"] = requestBody.custCardNo;
             obj2["customer"] = obj1;
             obj2["subWallet"] = ja;
@@ -31,7 +31,7 @@ namespace Paytm
 
             obj1["mobile"] = requestBody.mobileNumber;
             obj1["name"] = requestBody.custName;
-            obj1["pin"] = requestBody.custCardNo;
+            obj1["pin"] = requestBody.custpin;
             obj1["cardNo"] = requestBody.custCardNo;
             obj2["customer"] = obj1;
             obj2["billId"] = requestBody.billId;
