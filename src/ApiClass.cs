@@ -104,6 +104,7 @@ namespace Paytm
             }
             catch (Exception e)
             {
+                requestParam = null;
             }
             return requestParam;
         }

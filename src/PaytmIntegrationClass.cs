@@ -13,7 +13,7 @@ namespace Paytm
         private static JObject res;
         private static JObject result;
         private static JObject jo;
-        private static bool Notclosed;
+        private static volatile bool Notclosed;
         public static payConnectDatalayer.payConnectDatalayer pd;
 
         public RequestBody requestBody { get; set; }

@@ -204,6 +204,10 @@ namespace Paytm
             {
                 result["status"] = "failure";
                 result["message"] = "[DoOperation] " + e.Message;
+                System.Windows.MessageBox.Show(result["message"].ToString(), "Payment", MessageBoxButton.OK, MessageBoxImage.Warning);
+                gridPaymentWait.Visibility = Visibility.Hidden;
+                gridPayment.Visibility = Visibility.Visible;
+                gridShortcut.Visibility = Visibility.Visible;
             }
         }
         private void pay(string OTP)
@@ -228,8 +232,11 @@ namespace Paytm
                 while (failedCount <= 3)
                 {
 
-                    System.Windows.Forms.Application.DoEvents();
-                    System.Threading.Thread.Sleep(10000);
+                    for (int wait = 0; wait < 100; wait++)
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                        System.Threading.Thread.Sleep(100);
+                    }
                     failedCount++;
                     
                     if (failedCount >3)

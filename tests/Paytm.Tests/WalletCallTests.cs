@@ -87,6 +87,17 @@ namespace Paytm.Tests
         }
 
         [Fact]
+        public void FailedShopLookupSendsNoRequest()
+        {
+            PaytmIntegrationClass.pd = null;
+
+            JObject response = (JObject)new ApiClass(sale("B108", "WITHDRAW"), "RPOS7").getRequest("postGetWalletURL");
+
+            Assert.Equal("400", (string)response["code"]);
+            Assert.StartsWith("[Get]", (string)response["message"]);
+        }
+
+        [Fact]
         public void ServerStoppedAnswersCode400()
         {
             gateway.Close();
