@@ -79,9 +79,9 @@ namespace Paytm
                     postParams = postParams + "&otp=" + OTP;
                 }
 
-                string getUrl_key = config.AppSettings.Settings[request].Value;
+                string urlPath = config.AppSettings.Settings[request].Value;
 
-                string url = alertURL + getUrl_key + postParams;
+                string url = alertURL + urlPath + postParams;
                 return url;
             }
             catch (Exception e)

@@ -31,13 +31,11 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                JObject j = new JObject();
-                {
-                    j["code"] = "400";
-                    j["status"] = "failure";
-                    j["message"] = "[Get] " + ex.Message;
-                }
-                return j;
+                JObject failure = new JObject();
+                failure["code"] = "400";
+                failure["status"] = "failure";
+                failure["message"] = "[Get] " + ex.Message;
+                return failure;
             }
 
             return result;
@@ -75,13 +73,11 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                JObject j = new JObject();
-                {
-                    j["code"] = "400";
-                    j["status"] = "failure";
-                    j["message"] = "[Post] " + ex.Message;
-                }
-                return j;
+                JObject failure = new JObject();
+                failure["code"] = "400";
+                failure["status"] = "failure";
+                failure["message"] = "[Post] " + ex.Message;
+                return failure;
             }
             return result;
         }

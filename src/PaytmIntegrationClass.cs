@@ -30,28 +30,28 @@ namespace Paytm
         {
             try
             {
-                var item = JObject.Parse(jsonIp);
-                JObject loggedInput = (JObject)item.DeepClone();
+                var input = JObject.Parse(jsonIp);
+                JObject loggedInput = (JObject)input.DeepClone();
                 JObject loggedCustomer = loggedInput["customer"] as JObject;
                 if (loggedCustomer != null && loggedCustomer["pin"] != null)
                 {
                     loggedCustomer["pin"] = "****";
                 }
                 log(loggedInput.ToString());
-                productname = item.SelectToken("ProductName").ToString();
-                bool isclienttrue = false;
+                productname = input.SelectToken("ProductName").ToString();
+                bool isClientOffline = false;
                 try
                 {
-                    isclienttrue = Convert.ToBoolean(item.SelectToken("isClientOffline").ToString());
+                    isClientOffline = Convert.ToBoolean(input.SelectToken("isClientOffline").ToString());
                 }
                 catch { }
-                pd = new payConnectDatalayer.payConnectDatalayer(productname, isclienttrue);
-                string billId = item.SelectToken("billId").ToString();
-                string amount = item.SelectToken("Amount").ToString();
-                string transtype = item.SelectToken("TransactionType").ToString();
-                string refundid = item.SelectToken("RefundId").ToString();
+                pd = new payConnectDatalayer.payConnectDatalayer(productname, isClientOffline);
+                string billId = input.SelectToken("billId").ToString();
+                string amount = input.SelectToken("Amount").ToString();
+                string transtype = input.SelectToken("TransactionType").ToString();
+                string refundid = input.SelectToken("RefundId").ToString();
                 
-                var customer = item.SelectToken("customer");
+                var customer = input.SelectToken("customer");
                 string mobile = customer["mobile"].ToString();
                 string cardno = customer["cardNo"].ToString();
                 string pin = customer["pin"].ToString();
@@ -62,7 +62,7 @@ namespace Paytm
 
                 try
                 {
-                    var clientdet = item.SelectToken("clientdet");
+                    var clientdet = input.SelectToken("clientdet");
                     //"clientdet":{"machineName":"SERVE","operatorName":"SYS"},
                     machineName = clientdet["machineName"].ToString();
                     operatorName = clientdet["operatorName"].ToString();
@@ -146,7 +146,7 @@ namespace Paytm
        
         public void show()
         {
-            UserControl1 property = new UserControl1(requestBody, productname);
+            UserControl1 paymentControl = new UserControl1(requestBody, productname);
             var window = new System.Windows.Window
             {
                 WindowStartupLocation = WindowStartupLocation.CenterScreen,
@@ -156,14 +156,14 @@ namespace Paytm
                 Height = 355,
                 Width = 500,
                 SizeToContent = SizeToContent.Manual,
-                Content = property,
+                Content = paymentControl,
                 Focusable = true
             };
             window.Activate();
             window.Focus();
             
             window.ShowDialog();
-            res = property.result;
+            res = paymentControl.result;
             Notclosed = false;
         }
         public void log(string msg)

@@ -32,12 +32,12 @@ namespace Paytm
                 subwallet = new List<SubWallet>();
                 JSONFormat jSON = new JSONFormat(this.requestBody);
                 JObject response = (JObject)apiclass.getRequest("postGetWalletURL");
-                foreach (var i in (JArray)response["subWallets"])
+                foreach (var walletName in (JArray)response["subWallets"])
                 {
-                    SubWallet o = new SubWallet();
-                    o.name = i.ToString();
-                    o.price = "0";
-                    subwallet.Add(o);
+                    SubWallet wallet = new SubWallet();
+                    wallet.name = walletName.ToString();
+                    wallet.price = "0";
+                    subwallet.Add(wallet);
                 }
                 ListWallet.ItemsSource = subwallet;
                 textCustName.Text = requestBody.custName;
@@ -145,19 +145,16 @@ namespace Paytm
         }
         private JArray getRequestBody()
         {
-            JArray json = new JArray();
+            JArray wallets = new JArray();
+            foreach (var item in ListWallet.Items)
             {
-                foreach (var item in ListWallet.Items)
-                {
-                    JObject json1 = new JObject();
-                    SubWallet actualItem = (SubWallet)item;
-                    json1["type"] = actualItem.name;
-                    json1["amount"] = actualItem.price;
-                    json.Add(json1);
-                }
-
+                JObject wallet = new JObject();
+                SubWallet actualItem = (SubWallet)item;
+                wallet["type"] = actualItem.name;
+                wallet["amount"] = actualItem.price;
+                wallets.Add(wallet);
             }
-                return json;
+            return wallets;
         }
 
         private void DoOperation(string urlKey,string otp)
@@ -171,11 +168,11 @@ namespace Paytm
                 JSONFormat jSON = new JSONFormat(getRequestBody(), requestBody);
                 object response = apiclass.postRequest(jSON.JSONString(), urlKey,otp);
                 result = (JObject)response;
-                var rObject = result["status"];
+                var status = result["status"];
 
-                if (rObject["code"].ToString().ToLower() == "200")
+                if (status["code"].ToString().ToLower() == "200")
                 {
-                    if (rObject["success"].ToString().ToLower() == "true")
+                    if (status["success"].ToString().ToLower() == "true")
                     {
                         responseStatus = "SUCCESS";
                         Window.GetWindow(this).Close();
@@ -183,13 +180,13 @@ namespace Paytm
                     else
                     {
                         responseStatus = "FAILURE";
-                        System.Windows.MessageBox.Show(rObject["message"].ToString(), "Payment", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        System.Windows.MessageBox.Show(status["message"].ToString(), "Payment", MessageBoxButton.OK, MessageBoxImage.Warning);
                         gridPaymentWait.Visibility = Visibility.Hidden;
                         gridPayment.Visibility = Visibility.Visible;
                         gridShortcut.Visibility = Visibility.Visible;
                     }
                 }
-                else if (rObject["code"].ToString() == "202")
+                else if (status["code"].ToString() == "202")
                 {
                     responseStatus = "RETRY";
                     CheckStatus();
