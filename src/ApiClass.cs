@@ -67,7 +67,7 @@ namespace Paytm
         {
             try
             {
-                var configMap = new ConfigurationFileMap(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "PaytmIntegration.config"));
+                var configMap = new ConfigurationFileMap(Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "PaytmIntegration.config"));
                 Configuration config = ConfigurationManager.OpenMappedMachineConfiguration(configMap);
                 string alertURL = config.AppSettings.Settings["alertURL"].Value;
 
@@ -97,7 +97,7 @@ namespace Paytm
                 requestParam = new RequestParams();
                 requestParam.serviceUserId = PaytmIntegrationClass.pd.getValueFromTbl("select TOP 1 addon_service_user_id from addon_saas_config where addon_prod_code = 720", PaytmIntegrationClass.pd.baseDbName);
                 requestParam.passCode = PaytmIntegrationClass.pd.getValueFromTbl("select TOP 1 addon_passcode from addon_saas_config where addon_prod_code = 720", PaytmIntegrationClass.pd.baseDbName);
-                requestParam.rootOrderNo = PaytmIntegrationClass.pd.getValueFromTbl("select MSM_RAD_LIC_NO from med_shop_mast where msm_default = 1", PaytmIntegrationClass.pd.baseDbName).ToString().Replace("-", "");
+                requestParam.rootOrderNo = PaytmIntegrationClass.pd.getValueFromTbl("select MSM_RAD_LIC_NO from med_shop_mast where msm_default = 1", PaytmIntegrationClass.pd.baseDbName).Replace("-", "");
                 requestParam.skewCode = "720";
                 requestParam.transType = type; 
 

@@ -23,7 +23,7 @@ namespace Paytm
                     {
                         using (StreamReader streamReader = new StreamReader(stream))
                         {
-                            string response = streamReader.ReadToEnd().ToString();
+                            string response = streamReader.ReadToEnd();
                             result = JsonConvert.DeserializeObject<object>(response);
                         }
                     }
@@ -65,7 +65,7 @@ namespace Paytm
                     {
                         using (StreamReader streamReader = new StreamReader(stream))
                         {
-                            string response = streamReader.ReadToEnd().ToString();
+                            string response = streamReader.ReadToEnd();
                             result = JsonConvert.DeserializeObject<object>(response);
                         }
                     }

@@ -12,7 +12,6 @@ namespace Paytm
         public SQLModel sqlmodel;
         private static JObject res;
         private static JObject result;
-        private static JObject jo;
         private static volatile bool Notclosed;
         public static payConnectDatalayer.payConnectDatalayer pd;
 
@@ -84,12 +83,10 @@ namespace Paytm
 
                 } while (Notclosed);
                 
-                jo = res;
-
-                if (jo != null)
+                if (res != null)
                 {
                     
-                    JObject status = (JObject)jo["status"];
+                    JObject status = (JObject)res["status"];
                     if (status != null)
                     {
                         var message = status["message"];

@@ -30,7 +30,6 @@ namespace Paytm
                 this.requestBody = requestBody;
                 apiclass = new ApiClass(this.requestBody,productname);
                 subwallet = new List<SubWallet>();
-                JSONFormat jSON = new JSONFormat(this.requestBody);
                 JObject response = (JObject)apiclass.getRequest("postGetWalletURL");
                 foreach (var walletName in (JArray)response["subWallets"])
                 {
